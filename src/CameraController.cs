@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class CameraController : MonoBehaviour {
+    private Vector3 cameraPos;
+    
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void FixedUpdate () {
+		// Holds x fixed at 12 and keeps the camera 100 units above the last block once stacking
+		// starts.
+		if(TheStack.isStacked)
+        {
+            cameraPos.x = 12f;
+            cameraPos.y = TheStack.lastBlockPos.y + 100f;
+            transform.position = cameraPos;
+        }
+	}
+}
