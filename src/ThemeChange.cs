@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ThemeChange : MonoBehaviour
+{
+    public static int themeChoose;
+}
