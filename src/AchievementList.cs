@@ -125,9 +125,8 @@ public class AchievementList : MonoBehaviour {
             buttonA4.interactable = false;
         }
         if (!a5Collected && A5pref != 1) {
-            // The label shows coins spent while the unlock test uses coins earned.
             progress5.text = "Progress : " + TheStack.coinSpend + "/500";
-            if (TheStack.coinEarned >= 500) {
+            if (TheStack.coinSpend >= 500) {
                 buttonA5.interactable = true;
             } else {
                 buttonA5.interactable = false;
