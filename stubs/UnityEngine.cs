@@ -25,7 +25,7 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public bool activeSelf => self;
-        public bool active { get => self; set => self = value; }
+        public bool active => self;
         public bool activeInHierarchy => self && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -121,14 +121,8 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
         }
     }
 
@@ -210,7 +204,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static void Save()
+        static void Save()
         {
             if (path == null) return;
             File.WriteAllLines(path, prefs.Select(p => (p.Value is int ? "int" : p.Value is float ? "float" : "string")
