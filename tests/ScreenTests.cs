@@ -138,10 +138,10 @@ public class ScreenTests
     {
         Play.Start("Game");
         for (int i = 0; i < 3; i++) Play.Drop();
-        var output = new StringWriter();
+        var (stdout, output) = (Console.Out, new StringWriter());
         Console.SetOut(output);
         Play.Run("tap leaderboard");
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        Console.SetOut(stdout);
         Assert.Contains("1. local-player 4", output.ToString());
         Play.Run("network off", "tap leaderboard");
         Assert.Equal("NetworkConnection", Engine.sceneName);
