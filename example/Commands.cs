@@ -47,6 +47,8 @@ public static class Commands
                 case "network" when words[1] == "on" || words[1] == "off":
                     Engine.networkOn = words[1] == "on";
                     return "network " + words[1];
+                case "show" when words.Length > 1:
+                    return ShowObject(string.Join(" ", words.Skip(1)));
                 case "show":
                     return Show();
                 case "quit":
@@ -91,5 +93,21 @@ public static class Commands
             if (plays > 0) played.Append(" " + obj.name + " x" + plays);
         }
         return screen + "\nplayed:" + (played.Length > 0 ? played.ToString() : " nothing");
+    }
+
+    /// <summary>One object: shown or hidden, its world position, and its slider, sound or sprite.</summary>
+    static string ShowObject(string name)
+    {
+        var obj = Engine.objects.FirstOrDefault(o => o.name == name);
+        if (obj == null) return "no object " + name;
+        var line = new StringBuilder(string.Format(CultureInfo.InvariantCulture, "{0}: {1} at ({2:0.00}, {3:0.00})",
+            name, obj.activeInHierarchy ? "shown" : "hidden", obj.transform.position.x, obj.transform.position.y));
+        var slider = obj.GetComponent<Slider>();
+        if (slider != null) line.Append(string.Format(CultureInfo.InvariantCulture, " value {0:0.00}", slider.value));
+        var sound = obj.GetComponent<AudioSource>();
+        if (sound != null) line.Append(string.Format(CultureInfo.InvariantCulture, " volume {0:0.00} mute {1}", sound.volume, sound.mute ? "true" : "false"));
+        var sprite = obj.GetComponent<SpriteRenderer>();
+        if (sprite != null) line.Append(" flipX " + (sprite.flipX ? "true" : "false"));
+        return line.ToString();
     }
 }
