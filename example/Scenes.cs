@@ -91,7 +91,7 @@ public static class Scenes
 
         stack.settingPanel = Obj("settingPanel", null, false);
         var slider = Add<Slider>("volume", stack.settingPanel);
-        var volume = slider.gameObject.AddComponent<volumeSetting>();
+        var volume = Add<volumeSetting>("volumeSetting");
         volume.slider = slider;
         slider.onValueChanged.AddListener(volume.setVolume);
         Tap("closeSettings", stack.closeSetting, stack.settingPanel);

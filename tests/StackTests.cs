@@ -166,15 +166,19 @@ public class StackTests
     }
 
     [Fact]
-    public void TheVolumeSliderTurnsSoundOnAndSetsTheMusicVolume()
+    public void TheMusicStartsAtFullVolumeTheSliderSetsItAndASavedVolumeComesBack()
     {
-        Play.Start("Game");
+        var file = Path.GetTempFileName();
+        Play.Start("Game", file);
+        var music = Play.Find<AudioSource>("BGM");
+        Assert.Equal((1f, false), (music.volume, music.mute));
         MainMenu.soundOn = false;
-        Play.Run("tap settings", "wait 0.02");
-        Assert.Equal(0, volumeSetting.volume);
-        Assert.True(Play.Find<AudioSource>("BGM").mute);
-        Play.Run("slide volume 0.4", "wait 0.02");
+        Play.Run("tap settings", "slide volume 0.4", "wait 0.02");
         Assert.True(MainMenu.soundOn);
-        Assert.Equal((0.4f, false), (Play.Find<AudioSource>("BGM").volume, Play.Find<AudioSource>("BGM").mute));
+        Assert.Equal((0.4f, false), (music.volume, music.mute));
+        Play.Run("tap closeSettings", "key escape", "quit");
+        Play.Start("Game", file);
+        File.Delete(file);
+        Assert.Equal(0.4f, Play.Find<AudioSource>("BGM").volume);
     }
 }
