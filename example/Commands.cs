@@ -47,6 +47,9 @@ public static class Commands
                 case "network" when words[1] == "on" || words[1] == "off":
                     Engine.networkOn = words[1] == "on";
                     return "network " + words[1];
+                case "background" when words[1] == "on" || words[1] == "off":
+                    Engine.Pause(words[1] == "on");
+                    return "background " + words[1];
                 case "show" when words.Length > 1:
                     return ShowObject(string.Join(" ", words.Skip(1)));
                 case "show":

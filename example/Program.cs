@@ -9,7 +9,7 @@ var saves = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Loc
 Directory.CreateDirectory(saves);
 PlayerPrefs.Open(Path.Combine(saves, "PlayerPrefs.txt"));
 Engine.LoadScene("NetworkConnection");
-Console.WriteLine("scene NetworkConnection; commands: wait SECONDS, tap BUTTON, slide SLIDER VALUE, key escape, scene NAME, network on|off, show, show NAME, quit");
+Console.WriteLine("scene NetworkConnection; commands: wait SECONDS, tap BUTTON, slide SLIDER VALUE, key escape, scene NAME, network on|off, background on|off, show, show NAME, quit");
 string line;
 while (!Commands.quit && (line = Console.ReadLine()) != null)
 {

@@ -65,6 +65,12 @@ namespace UnityEngine
             foreach (var script in Scripts()) Send(script, "OnApplicationQuit");
         }
 
+        /// <summary>The app goes to the background (true) or comes back from it (false).</summary>
+        public static void Pause(bool pause)
+        {
+            foreach (var script in Scripts()) Send(script, "OnApplicationPause", pause);
+        }
+
         static List<MonoBehaviour> Scripts() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
 
