@@ -41,6 +41,7 @@ public static class Scenes
     static void Game()
     {
         var camera = Add<Camera>("Main Camera");
+        camera.transform.localPosition = new Vector3(0, 0, -10);
         camera.gameObject.AddComponent<CameraController>();
         var stack = Add<TheStack>("TheStack");
         foreach (var name in new[] { "dayBackground", "nightBackground", "snowParticle", "dayCity", "nightCity", "dayCloud", "tutorialText1", "tutorialText2", "HintsBox" })

@@ -6,7 +6,8 @@ public class CameraController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		
+		// Keeps the camera's own z, in front of the sprites at z 0.
+		cameraPos = transform.position;
 	}
 	
 	// Update is called once per frame

@@ -191,7 +191,7 @@ public class GarbageCarTime : MonoBehaviour {
 		// run at a time.
 		if(isWaiting == 1){
 
-			adsButton.SetActive(true);
+			adsButton.SetActive(timer > 0);
 
 			button3.interactable = false;
 			button30.interactable = false;
@@ -516,7 +516,11 @@ public class GarbageCarTime : MonoBehaviour {
 
 	void OnApplicationPause(bool pause)
     {
-        
+        // Back from the background, the time away comes off the countdown as in Start.
+        if (!pause) {
+            timeDifferences = System.DateTime.Now.Subtract(System.DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("lastOnline"))));
+            timer = timeDifferences.TotalSeconds >= timer ? 0 : timer - (float) timeDifferences.TotalSeconds;
+        }
         setPlayerPref();
 
     }

@@ -200,7 +200,8 @@ public class GetPlayerRank : MonoBehaviour
             TheStack.coins = PlayerPrefs.GetInt("coins");
             TheStack.scoreCount = PlayerPrefs.GetInt("score");
         }
-        if (PlayerPrefs.HasKey("isCollected"))
+        // A rank reward claimed on an earlier day was a past Monday's, so it is not kept.
+        if (PlayerPrefs.HasKey("isCollected") && lastCollectTime.Date == nowTime.Date)
         {
             collected = PlayerPrefs.GetInt("isCollected");
         }
@@ -231,6 +232,12 @@ public class GetPlayerRank : MonoBehaviour
 
     void OnApplicationPause(bool pause)
     {
+        // Back from the background, the time away comes off the daily timer as in Start.
+        if (!pause)
+        {
+            timeDifference = DateTime.Now.Subtract(DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("lastCollectTime"))));
+            collectTimer = timeDifference.TotalSeconds >= collectTimer ? 0f : collectTimer - (float)timeDifference.TotalSeconds;
+        }
         setPref();
     }
 

@@ -19,7 +19,11 @@ public class Leaderboard : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        AuthenticateUser();
+        // Sign-in is tried again only until it succeeds.
+        if (!isReady)
+        {
+            AuthenticateUser();
+        }
     }
 
     void AuthenticateUser()

@@ -493,7 +493,7 @@ public class TheStack : MonoBehaviour
             colCurrBlock = theStack[0].GetComponent<BoxCollider2D>();
             colLastBlock = theStack[1].GetComponent<BoxCollider2D>();
         }
-        if (scoreCount > 2 && stackIndex == 3)
+        if (stackIndex == 3)
         {
             currBlockAnim = theStack[4].GetComponent<Animator>();
             lastBlockPos = theStack[0].transform.localPosition;
@@ -556,11 +556,14 @@ public class TheStack : MonoBehaviour
             }
 
 
-            // A block that ends level with or below the previous one has fallen off; after 50
-            // frames the ring index steps back, wrapping from 4 to 0.
+            // A block that ends level with or below the previous one has fallen off; the explosion
+            // plays on the first of 50 frames, then the ring index steps back, wrapping from 4 to 0.
             if (currBlockPos.y <= lastBlockPos.y + 0.1f || currBlockPos.y == lastBlockPos.y)
             {
-                Explode.Play();
+                if (timer == 50)
+                {
+                    Explode.Play();
+                }
                 textAnim.SetBool("playTextAnim", false);
                 stacked = false;
                 currBlockAnim.SetBool("playAnim", true);

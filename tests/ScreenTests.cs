@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -13,8 +14,11 @@ public class ScreenTests
     public void OnlineTheStartScreenOpensTheMenuAfter5Seconds()
     {
         Play.Start("NetworkConnection");
+        var log = new StringWriter();
+        Console.SetError(log);
         Play.Run("wait 4.9");
         Assert.Equal(("NetworkConnection", "Connecting to network..."), (Engine.sceneName, Play.Text("retryText")));
+        Assert.Single(Regex.Matches(log.ToString(), "Logged in"));
         Play.Run("wait 0.2");
         Assert.Equal("Menu", Engine.sceneName);
     }
@@ -120,6 +124,10 @@ public class ScreenTests
         PlayerPrefs.SetString("lastOnline", DateTime.Now.AddSeconds(-600).ToBinary().ToString());
         Play.Run("scene GarbageCarManagement");
         Assert.Equal("0:19:59", Play.Text("button30Text"));
+        Play.Run("background on");
+        PlayerPrefs.SetString("lastOnline", DateTime.Now.AddSeconds(-600).ToBinary().ToString());
+        Play.Run("background off", "wait 0.02");
+        Assert.Equal("0:9:59", Play.Text("button30Text"));
     }
 
     [Fact]
@@ -169,6 +177,10 @@ public class ScreenTests
         Assert.False(Play.On("dailyRewardButton"));
         PlayerPrefs.SetString("lastCollectTime", DateTime.Now.AddHours(-24).ToBinary().ToString());
         Play.Run("scene PlayerRank");
+        Assert.True(Play.On("dailyRewardButton"));
+        Play.Run("tap dailyRewardButton", "background on");
+        PlayerPrefs.SetString("lastCollectTime", DateTime.Now.AddHours(-24).ToBinary().ToString());
+        Play.Run("background off", "wait 0.02");
         Assert.True(Play.On("dailyRewardButton"));
     }
 

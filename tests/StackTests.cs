@@ -23,6 +23,7 @@ public class StackTests
         Assert.Matches("towerBlock4 at .*, 147.99", screen);
         Assert.Contains("coinsEffect", screen);
         Assert.Equal(177.99f, Camera.main.transform.position.y, 0.01f);
+        Assert.Equal(-10, Camera.main.transform.position.z);
     }
 
     [Fact]
@@ -40,7 +41,7 @@ public class StackTests
         Assert.True(TheStack.isExplosive);
         Play.Drop(-27);
         Assert.Equal((3, 130, 10, index), (TheStack.scoreCount, TheStack.coins, TheStack.blockAmount, stack.stackIndex));
-        Assert.Contains("Explode x", Play.Run("show"));
+        Assert.Matches(@"Explode x1\b", Play.Run("show"));
     }
 
     [Fact]
@@ -153,6 +154,20 @@ public class StackTests
         var screen = Play.Run("show");
         Assert.Equal((5, 150, 10, index), (TheStack.scoreCount, TheStack.coins, TheStack.blockAmount, Play.Find<TheStack>("TheStack").stackIndex));
         foreach (var block in blocks[..3]) Assert.Contains(block, screen);
+    }
+
+    [Fact]
+    public void ARunSavedAfterTheFirstDropGoesOnFromThere()
+    {
+        Play.Start("Game");
+        Play.Drop();
+        var log = new StringWriter();
+        System.Console.SetError(log);
+        Play.Run("key escape", "scene Game");
+        Play.Drop();
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal((2, 13), (TheStack.scoreCount, TheStack.blockAmount));
+        Assert.Contains("towerBlock4 at (0.00, 17.99)", Play.Run("show"));
     }
 
     [Fact]
